@@ -21,6 +21,7 @@ namespace IRURestInterface
     /// <summary>
     /// IRU Rest Interface class
     /// </summary>
+    [System.ServiceModel.ServiceBehavior(InstanceContextMode = System.ServiceModel.InstanceContextMode.PerCall)]
     public class Cris : ICris
     {
         #region Public field declarations
