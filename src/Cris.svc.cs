@@ -306,7 +306,7 @@ namespace IRURestInterface
                             }
                             else
                             {
-                                Value = Convert.ToInt32(detail.paymentDataGroup[0].paymentData.monetaryInformation.monetaryDetails.amount);
+                                Value = Convert.ToInt32(item.paymentData.monetaryInformation.monetaryDetails.amount);
                             }
 
                             objrward.NewRewardMiles = Value;
@@ -409,11 +409,11 @@ namespace IRURestInterface
                             {
                                 if (item1.paymentData.monetaryInformation.monetaryDetails.typeQualifier == "AWD")
                                 {
-                                    item.RefundPoints = Convert.ToDecimal(detail.paymentDataGroup[0].paymentData.monetaryInformation.monetaryDetails.amount);
+                                    item.RefundPoints = Convert.ToDecimal(item1.paymentData.monetaryInformation.monetaryDetails.amount);
                                 }
                                 if (item1.paymentData.monetaryInformation.otherMonetaryDetails != null && item1.paymentData.monetaryInformation.otherMonetaryDetails.typeQualifier == "CNV")
                                 {
-                                    item.RefundPoints = Convert.ToDecimal(detail.paymentDataGroup[0].paymentData.monetaryInformation.otherMonetaryDetails.amount);
+                                    item.RefundPoints = Convert.ToDecimal(item1.paymentData.monetaryInformation.otherMonetaryDetails.amount);
                                 }
                                 
                             }
