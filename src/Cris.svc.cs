@@ -267,6 +267,7 @@ namespace IRURestInterface
                 foreach (PSPIRU_AuthorValidationInformationGroup detail in authorizationRequest.validationInformationGroup)
                 {
                     RewardBooking objrward = RewardBooking.NewRewardBooking(true);
+                    objitinary = new Mercator.CRIS.WebServices.Entities.RewardItineraryDetails();
 
                     // Filling booking information
                     objrward.AgentCityCode = authorizationRequest.origin.locationDetails.trueLocationId;
@@ -378,6 +379,10 @@ namespace IRURestInterface
                             {
                                 tran = CreateErrorResponse(authorizationRequest, objreward[0].ErrorCode, objreward[0].ErrorMessage);
                             }
+                        }
+                        catch (DBException)
+                        {
+                            throw;
                         }
                         catch (Exception ex)
                         {

@@ -8,6 +8,8 @@ namespace IRURestInterface.Tests
     using System.ServiceModel.Web;
     using System.Threading;
     using System.Xml;
+    using Mercator.CRIS.Library;
+    using Mercator.OLTPFx;
     using Xunit;
 
     /// <summary>
@@ -20,7 +22,7 @@ namespace IRURestInterface.Tests
         private const string SmallCard = "23456789";
 
         /// <summary>
-        /// Issue for two passengers: one certificate each, under the passenger's tattoo.
+        /// Issue for two passengers: one certificate each, under the passenger's tattoo, and each booking with its own segment alone.
         /// </summary>
         [Fact]
         public void IssueGivesEachPassengerACertificate()
@@ -30,6 +32,8 @@ namespace IRURestInterface.Tests
             Assert.Equal(new[] { "1", "2" }, Values(reply, "number"));
             string[] certificates = Values(reply, "attributeDescription");
             Assert.Equal(2, certificates.Distinct().Count());
+            Assert.Single(RewardBookings.GetRewardBookings(new Queryable<int>(), new Queryable<int>(), string.Empty, new Queryable<int>(Convert.ToInt32(certificates[1])), new Queryable<long>(), string.Empty,
+                new Queryable<DateTime>(), string.Empty, string.Empty, string.Empty, string.Empty, string.Empty, string.Empty, string.Empty, true, false, 0, false, "IRUAGENT").Single().ItineraryDetails);
         }
 
         /// <summary>
@@ -46,7 +50,7 @@ namespace IRURestInterface.Tests
         }
 
         /// <summary>
-        /// Exchange charges BAL + PEN of its own group, and refund gives back the CNV of its own group, not the first group's amounts.
+        /// Exchange charges BAL + PEN of its own group, and void and refund give back the CNV or AWD of their own group, not the first group's amounts.
         /// </summary>
         [Fact]
         public void ExchangeAndRefundReadTheirOwnPaymentGroup()
@@ -56,6 +60,7 @@ namespace IRURestInterface.Tests
             XmlDocument exchange = Authorize("EXC", Passenger("1", Payment(SmallCard, "AWD", 25000) + Payment(SmallCard, "BAL", 4000, "PEN", 1000), oldCertificate));
             string certificate = Values(exchange, "attributeDescription").Single();
             XmlDocument refund = Authorize("VOI", Passenger("1", Payment(SmallCard, "AWD", 25000) + Payment(SmallCard, "TOT", 0, "CNV", 3000), certificate));
+            Authorize("REF", Passenger("1", Payment(SmallCard, "TOT", 0) + Payment(SmallCard, "AWD", 2000), Issue(SmallCard, 2000)));
             XmlDocument balance = Authorize("ISS", Passenger("1", Payment(SmallCard, "AWD", 99999)));
 
             Assert.Equal(new[] { certificate }, Values(refund, "attributeDescription"));
