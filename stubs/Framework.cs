@@ -19,14 +19,10 @@ namespace Mercator.OLTPFx
         public Queryable(T value)
         {
             Value = value;
-            HasValue = true;
         }
 
-        /// <summary>The value, when HasValue.</summary>
+        /// <summary>The value.</summary>
         public T Value { get; }
-
-        /// <summary>Whether the argument has a value.</summary>
-        public bool HasValue { get; }
 
         /// <summary>Makes an argument with a value.</summary>
         /// <param name="value">The value.</param>

@@ -41,7 +41,6 @@ namespace Mercator.CRIS.Library
             lock (LoyaltyDatabase.Lock)
             {
                 ErrorReferenceNumber = ++LoyaltyDatabase.LastErrorReference;
-                LoyaltyDatabase.ExceptionLog.Add(this);
             }
 
             LoyaltyDatabase.Write("Exception " + ErrorReferenceNumber + " " + source + " " + application + ": " + Ex + ServerLogDetail);
@@ -114,15 +113,10 @@ namespace Mercator.CRIS.Library
         }
 
         /// <summary>
-        /// Records the list.
+        /// Writes each record of the list to the console.
         /// </summary>
         public void Save()
         {
-            lock (LoyaltyDatabase.Lock)
-            {
-                LoyaltyDatabase.InteractionLog.AddRange(this);
-            }
-
             foreach (ResInteractiveLog log in this)
             {
                 LoyaltyDatabase.Write(string.Format(

@@ -1,5 +1,5 @@
 // Stand-in for the loyalty database behind the maker's library, which can't be had here:
-// users, members and system parameters are read once from data.xml; bookings and log records are kept in memory.
+// users, members and system parameters are read once from data.xml; bookings are kept in memory; log records are written to the console.
 namespace Mercator.CRIS.Library
 {
     using System;
@@ -25,12 +25,6 @@ namespace Mercator.CRIS.Library
 
         /// <summary>The stored reward bookings.</summary>
         internal static readonly List<RewardBooking> Bookings = new List<RewardBooking>();
-
-        /// <summary>The saved interaction log records.</summary>
-        internal static readonly List<ResInteractiveLog> InteractionLog = new List<ResInteractiveLog>();
-
-        /// <summary>The saved exception records.</summary>
-        internal static readonly List<CustomExceptionPublishers> ExceptionLog = new List<CustomExceptionPublishers>();
 
         /// <summary>The last reward code given.</summary>
         internal static int LastRewardCode;
