@@ -90,8 +90,8 @@ namespace IRURestInterface
                 AccessValidation(username, password, _methodCode); //Check whether the user has access to the Web Service.
                 if (_bIsMethodAccess == false)
                 {
-                    PSPIRU_AuthorReply sucessresp = CreateErrorResponse(authorizationRequest, "9992", "User does not have access to this method");
-                    string strXML = SerializeObjectToXML(sucessresp);
+                    PSPIRU_AuthorReply errorRes = CreateErrorResponse(authorizationRequest, "9992", "User does not have access to this method");
+                    string strXML = SerializeObjectToXML(errorRes);
 
                     XmlReader xmlRead = XmlReader.Create(new StringReader(strXML));
                     System.ServiceModel.Channels.Message replyMsg = System.ServiceModel.Channels.Message.CreateMessage(System.ServiceModel.OperationContext.Current.RequestContext.RequestMessage.Version, "POST", xmlRead);
@@ -111,8 +111,8 @@ namespace IRURestInterface
             {
                 LogException(defaultSource, "AccessValidation", ex);
 
-                PSPIRU_AuthorReply sucessresp = CreateErrorResponse(authorizationRequest, "9991", "Unable to authenticate user");
-                string strXML = SerializeObjectToXML(sucessresp);
+                PSPIRU_AuthorReply errorRes = CreateErrorResponse(authorizationRequest, "9991", "Unable to authenticate user");
+                string strXML = SerializeObjectToXML(errorRes);
 
                 XmlReader xmlRead = XmlReader.Create(new StringReader(strXML));
                 System.ServiceModel.Channels.Message replyMsg = System.ServiceModel.Channels.Message.CreateMessage(System.ServiceModel.OperationContext.Current.RequestContext.RequestMessage.Version, "POST", xmlRead);
@@ -622,12 +622,12 @@ namespace IRURestInterface
 
         private PSPIRU_ConfirmReply ConfirmFailResponse()
         {
-            PSPIRU_ConfirmReply sucessresponse = new PSPIRU_ConfirmReply();
+            PSPIRU_ConfirmReply failResponse = new PSPIRU_ConfirmReply();
             PSPIRU_ConfirmReplyResponseAnalysisDetails responseAnalysisDetails = new PSPIRU_ConfirmReplyResponseAnalysisDetails();
             responseAnalysisDetails.responseType = "U";
             responseAnalysisDetails.statusCode = "X";
-            sucessresponse.responseAnalysisDetails = responseAnalysisDetails;
-            return sucessresponse;
+            failResponse.responseAnalysisDetails = responseAnalysisDetails;
+            return failResponse;
         }
 
         private PSPIRU_AuthorReply CreateSuccessResponse(PSPIRU_AuthorRequest authorizationRequest, RewardBookings objrewards)
@@ -678,7 +678,7 @@ namespace IRURestInterface
 
         private PSPIRU_AuthorReply CreateErrorResponse(PSPIRU_AuthorRequest authorizationRequest, string errorCode, string errorMsg)
         {
-            PSPIRU_AuthorReply sucessresponse = new PSPIRU_AuthorReply();
+            PSPIRU_AuthorReply errorResponse = new PSPIRU_AuthorReply();
             PSPIRU_AuthorReplyContextDetails contextDetails = new PSPIRU_AuthorReplyContextDetails();
             PSPIRU_AuthorReplyContextDetailsStatusDetails statusDetails = new PSPIRU_AuthorReplyContextDetailsStatusDetails();
             PSPIRU_AuthorReplyContextDetailsOtherStatusDetails otherStatusDetails = new PSPIRU_AuthorReplyContextDetailsOtherStatusDetails();
@@ -686,15 +686,15 @@ namespace IRURestInterface
             otherStatusDetails.indicator = authorizationRequest.contextDetails.otherStatusDetails.indicator;
             contextDetails.statusDetails = statusDetails;
             contextDetails.otherStatusDetails = otherStatusDetails;
-            sucessresponse.contextDetails = contextDetails;
+            errorResponse.contextDetails = contextDetails;
 
             PSPIRU_AuthorReplyErrorGroup errors = new PSPIRU_AuthorReplyErrorGroup();
-            PSPIRU_AuthorReplyErrorGroupErrorOrWarningCodeDetails eori = new PSPIRU_AuthorReplyErrorGroupErrorOrWarningCodeDetails();
+            PSPIRU_AuthorReplyErrorGroupErrorOrWarningCodeDetails errorOrWarningCodeDetails = new PSPIRU_AuthorReplyErrorGroupErrorOrWarningCodeDetails();
             PSPIRU_AuthorReplyErrorGroupErrorWarningDescription description = new PSPIRU_AuthorReplyErrorGroupErrorWarningDescription();
             PSPIRU_AuthorReplyErrorGroupErrorWarningDescriptionFreeTextDetails freeTextDetails = new PSPIRU_AuthorReplyErrorGroupErrorWarningDescriptionFreeTextDetails();
-            PSPIRU_AuthorReplyErrorGroupErrorOrWarningCodeDetailsErrorDetails errorOrWarningCodeDetails = new PSPIRU_AuthorReplyErrorGroupErrorOrWarningCodeDetailsErrorDetails();
-            errorOrWarningCodeDetails.errorCode = errorCode;
-            eori.errorDetails = errorOrWarningCodeDetails;
+            PSPIRU_AuthorReplyErrorGroupErrorOrWarningCodeDetailsErrorDetails errorDetails = new PSPIRU_AuthorReplyErrorGroupErrorOrWarningCodeDetailsErrorDetails();
+            errorDetails.errorCode = errorCode;
+            errorOrWarningCodeDetails.errorDetails = errorDetails;
 
             freeTextDetails.textSubjectQualifier = "3";
             freeTextDetails.source = "L";
@@ -702,11 +702,11 @@ namespace IRURestInterface
             description.freeText = errorMsg;
             description.freeTextDetails = freeTextDetails;
 
-            errors.errorOrWarningCodeDetails = eori;
+            errors.errorOrWarningCodeDetails = errorOrWarningCodeDetails;
             errors.errorWarningDescription = description;
-            sucessresponse.contextDetails = contextDetails;
-            sucessresponse.errorGroup = errors;
-            return sucessresponse;
+            errorResponse.contextDetails = contextDetails;
+            errorResponse.errorGroup = errors;
+            return errorResponse;
         }
 
         private string GetStaticError(string errorMessage)
@@ -853,18 +853,18 @@ namespace IRURestInterface
         void ICris.ConfirmationTransaction()
         {
             System.ServiceModel.Channels.Message reqMsg = System.ServiceModel.OperationContext.Current.RequestContext.RequestMessage;
-            string requestJSON = System.ServiceModel.OperationContext.Current.RequestContext.RequestMessage.ToString();
+            string requestXML = System.ServiceModel.OperationContext.Current.RequestContext.RequestMessage.ToString();
             //Get Header
             System.ServiceModel.Channels.MessageHeaders messageHeaders = reqMsg.Headers;
             System.Xml.XmlDictionaryReader bodyreader = messageHeaders.GetReaderAtHeader(0);
 
             //Deserialize reqMsg into PSPIRU_ConfirmRequest
 
-            PSPIRU_ConfirmRequest authorizationRequest;
+            PSPIRU_ConfirmRequest confirmationRequest;
 
             XmlDocument xmlDoc = new XmlDocument();
             xmlDoc.XmlResolver = null;
-            xmlDoc.LoadXml(requestJSON);
+            xmlDoc.LoadXml(requestXML);
             XmlNamespaceManager nsmanager = new XmlNamespaceManager(xmlDoc.NameTable);
             nsmanager.AddNamespace("soap", "http://schemas.xmlsoap.org/soap/envelope/");
             nsmanager.AddNamespace("wsa", "http://www.w3.org/2005/08/addressing");
@@ -885,7 +885,7 @@ namespace IRURestInterface
 
             XmlSerializer xmlser = new XmlSerializer(typeof(PSPIRU_ConfirmRequest));
             XmlReader read = XmlReader.Create(new StringReader(body));
-            authorizationRequest = (PSPIRU_ConfirmRequest)xmlser.Deserialize(read);
+            confirmationRequest = (PSPIRU_ConfirmRequest)xmlser.Deserialize(read);
 
             try
             {
@@ -930,15 +930,15 @@ namespace IRURestInterface
             try
             {
                 #region Validate Reward Bookings
-                PSPIRU_ConfirmReply sucessresp = RewardConfirmation(authorizationRequest, username);
-                string strXML1 = SerializeObjectToXML(sucessresp);
+                PSPIRU_ConfirmReply sucessresp = RewardConfirmation(confirmationRequest, username);
+                string strXML = SerializeObjectToXML(sucessresp);
 
-                XmlReader xmlRead = XmlReader.Create(new StringReader(strXML1));
+                XmlReader xmlRead = XmlReader.Create(new StringReader(strXML));
                 System.ServiceModel.Channels.Message replyMsg = System.ServiceModel.Channels.Message.CreateMessage(System.ServiceModel.OperationContext.Current.RequestContext.RequestMessage.Version, "POST", xmlRead);
                 System.ServiceModel.OperationContext.Current.RequestContext.Reply(replyMsg);
 
                 _endTime = DateTime.Now;
-                _response = strXML1;
+                _response = strXML;
                 if (_bIsLoggingEnable)
                 {
                     LogInformation();
@@ -948,8 +948,8 @@ namespace IRURestInterface
             catch (DBException dbEx)
             {
                 LogException("IRU", "ConfirmTransaction", dbEx);
-                PSPIRU_ConfirmReply errorRes1 = ConfirmFailResponse();
-                string strXML = SerializeObjectToXML(errorRes1);
+                PSPIRU_ConfirmReply errorRes = ConfirmFailResponse();
+                string strXML = SerializeObjectToXML(errorRes);
                 XmlReader xmlRead = XmlReader.Create(new StringReader(strXML));
                 System.ServiceModel.Channels.Message replyMsg = System.ServiceModel.Channels.Message.CreateMessage(System.ServiceModel.OperationContext.Current.RequestContext.RequestMessage.Version, "POST", xmlRead);
                 System.ServiceModel.OperationContext.Current.RequestContext.Reply(replyMsg);
@@ -964,8 +964,8 @@ namespace IRURestInterface
             catch (OLTPFxException oltpEx)
             {
                 LogException("IRU", "ConfirmTransaction", oltpEx);
-                PSPIRU_ConfirmReply errorRes1 = ConfirmFailResponse();
-                string strXML = SerializeObjectToXML(errorRes1);
+                PSPIRU_ConfirmReply errorRes = ConfirmFailResponse();
+                string strXML = SerializeObjectToXML(errorRes);
                 XmlReader xmlRead = XmlReader.Create(new StringReader(strXML));
                 System.ServiceModel.Channels.Message replyMsg = System.ServiceModel.Channels.Message.CreateMessage(System.ServiceModel.OperationContext.Current.RequestContext.RequestMessage.Version, "POST", xmlRead);
                 System.ServiceModel.OperationContext.Current.RequestContext.Reply(replyMsg);
