@@ -234,7 +234,7 @@ namespace IRURestInterface
             string BookableActivityCode_Void = string.Empty;
             string BookableActivityCode_Reissue = string.Empty;
             string BookableActivityCode_Active = string.Empty;
-            CultureInfo enUS = CultureInfo.InvariantCulture;
+            CultureInfo invariantCulture = CultureInfo.InvariantCulture;
             string dateFormat = "ddMMyy";
             string OriginatorSystem = "R";
 
@@ -254,7 +254,7 @@ namespace IRURestInterface
                     OriginatorSystem = sysParam[0].VALUE;
                 }
 
-                List<int> rewardCodess = new List<int>();
+                List<int> rewardCodes = new List<int>();
                 RewardBookings objreward = RewardBookings.NewRewardBookings(authenticationName, false);
                 RewardItineraryDetail itinary;
                 Mercator.CRIS.WebServices.Entities.RewardItineraryDetails objitinary = new Mercator.CRIS.WebServices.Entities.RewardItineraryDetails();
@@ -263,39 +263,39 @@ namespace IRURestInterface
                 int penalty = 0;
                 string pname = string.Empty;
                 string valueString = string.Empty;
-                StringBuilder stmtDsec = new StringBuilder();
+                StringBuilder stmtDesc = new StringBuilder();
                 foreach (PSPIRU_AuthorValidationInformationGroup detail in authorizationRequest.validationInformationGroup)
                 {
-                    RewardBooking objrward = RewardBooking.NewRewardBooking(true);
+                    RewardBooking objRewardBooking = RewardBooking.NewRewardBooking(true);
                     objitinary = new Mercator.CRIS.WebServices.Entities.RewardItineraryDetails();
 
                     // Filling booking information
-                    objrward.AgentCityCode = authorizationRequest.origin.locationDetails.trueLocationId;
-                    objrward.OriginatorSystem = OriginatorSystem;
-                    objrward.RecordLocator = authorizationRequest.pnrInformation.reservation.controlNumber;
-                    DateTime date = DateTime.ParseExact(authorizationRequest.pnrInformation.reservation.date, dateFormat, enUS);
-                    objrward.PnrCreationDate = date;
+                    objRewardBooking.AgentCityCode = authorizationRequest.origin.locationDetails.trueLocationId;
+                    objRewardBooking.OriginatorSystem = OriginatorSystem;
+                    objRewardBooking.RecordLocator = authorizationRequest.pnrInformation.reservation.controlNumber;
+                    DateTime date = DateTime.ParseExact(authorizationRequest.pnrInformation.reservation.date, dateFormat, invariantCulture);
+                    objRewardBooking.PnrCreationDate = date;
                     pname = detail.passengerDetails.paxDetails.surname + "/" + detail.passengerDetails.otherPaxDetails.givenName;
-                    objrward.PaxName = pname;
-                    objrward.ActiveCardNumber = detail.paymentDataGroup[0].mopInformation.invoiceDataGroup.invoiceInformation.formOfPayment.customerAccount.PadLeft(11, '0');
+                    objRewardBooking.PaxName = pname;
+                    objRewardBooking.ActiveCardNumber = detail.paymentDataGroup[0].mopInformation.invoiceDataGroup.invoiceInformation.formOfPayment.customerAccount.PadLeft(11, '0');
                     _cardNumber = detail.paymentDataGroup[0].mopInformation.invoiceDataGroup.invoiceInformation.formOfPayment.customerAccount;
-                    objrward.PartnerCode = detail.paymentDataGroup[0].mopInformation.invoiceDataGroup.invoiceInformation.formOfPayment.merchantCode;
-                    objrward.IsQuoteOnly = false;
-                    objrward.JourneyType = "RT";
-                    objrward.RedemptionActivityType = "FLT";
-                    objrward.BookableActivityCode = BookableActivityCode_Activate;
+                    objRewardBooking.PartnerCode = detail.paymentDataGroup[0].mopInformation.invoiceDataGroup.invoiceInformation.formOfPayment.merchantCode;
+                    objRewardBooking.IsQuoteOnly = false;
+                    objRewardBooking.JourneyType = "RT";
+                    objRewardBooking.RedemptionActivityType = "FLT";
+                    objRewardBooking.BookableActivityCode = BookableActivityCode_Activate;
 
                     foreach (PSPIRU_AuthorValidationInformationGroupPaymentDataGroup item in detail.paymentDataGroup)
                     {
                         if (item.paymentData.monetaryInformation.monetaryDetails.typeQualifier == "AWD")
                         {
                             Value = Convert.ToInt32(item.paymentData.monetaryInformation.monetaryDetails.amount);
-                            objrward.NumberOfUnits = Value;
+                            objRewardBooking.NumberOfUnits = Value;
                         }
                         if (item.paymentData.monetaryInformation.otherMonetaryDetails != null && item.paymentData.monetaryInformation.otherMonetaryDetails.typeQualifier == "CNV")
                         {
                             Value = Convert.ToInt32(item.paymentData.monetaryInformation.otherMonetaryDetails.amount);
-                            objrward.NumberOfUnits = Value;
+                            objRewardBooking.NumberOfUnits = Value;
                         }
                         if (item.paymentData.monetaryInformation.monetaryDetails.typeQualifier == "BAL")
                         {
@@ -310,34 +310,34 @@ namespace IRURestInterface
                                 Value = Convert.ToInt32(item.paymentData.monetaryInformation.monetaryDetails.amount);
                             }
 
-                            objrward.NewRewardMiles = Value;
+                            objRewardBooking.NewRewardMiles = Value;
 
                             if (item.paymentData.monetaryInformation.otherMonetaryDetails != null && item.paymentData.monetaryInformation.otherMonetaryDetails.typeQualifier == "PEN")
                             {
                                 penalty = Convert.ToInt32(item.paymentData.monetaryInformation.otherMonetaryDetails.amount);
-                                objrward.PenaltyInMiles = penalty;
+                                objRewardBooking.PenaltyInMiles = penalty;
                             }
                         }
                     }
 
-                    objrward.PmaDate = DateTime.Now;
-                    objrward.InitilizationDate = DateTime.Now;
-                    objrward.ProgresStatus = "ARQ";
-                    objrward.MilesRefundPercentage = 100;
-                    objrward.PriorityLevel = 1;
-                    objrward.ActivityProgressStatus = "COMP";
-                    objrward.DirectBookableActivity = true;
+                    objRewardBooking.PmaDate = DateTime.Now;
+                    objRewardBooking.InitilizationDate = DateTime.Now;
+                    objRewardBooking.ProgresStatus = "ARQ";
+                    objRewardBooking.MilesRefundPercentage = 100;
+                    objRewardBooking.PriorityLevel = 1;
+                    objRewardBooking.ActivityProgressStatus = "COMP";
+                    objRewardBooking.DirectBookableActivity = true;
 
 
                     // Filling Itinary Information
-                    objrward.IsIRURequest = true;
-                    objrward.RequestType = "RED" + authorizationRequest.contextDetails.otherStatusDetails.indicator;
-                    stmtDsec.Append(BookableActivityCode_Active);
+                    objRewardBooking.IsIRURequest = true;
+                    objRewardBooking.RequestType = "RED" + authorizationRequest.contextDetails.otherStatusDetails.indicator;
+                    stmtDesc.Append(BookableActivityCode_Active);
 
                     foreach (PSPIRU_AuthorValidationInformationGroupSegmentInformationGroup item in detail.segmentInformationGroup)
                     {
                         itinary = new RewardItineraryDetail();
-                        itinary.FlightDate = DateTime.ParseExact(item.segmentInformationDetails.flightDate.departureDate, dateFormat, enUS);
+                        itinary.FlightDate = DateTime.ParseExact(item.segmentInformationDetails.flightDate.departureDate, dateFormat, invariantCulture);
                         itinary.DepartureTime = item.segmentInformationDetails.flightDate.departureTime;
                         itinary.ArrivalTime = item.segmentInformationDetails.flightDate.arrivalTime;
                         itinary.Origin = item.segmentInformationDetails.boardPointDetails.trueLocationId;
@@ -346,30 +346,30 @@ namespace IRURestInterface
                         itinary.FlightNumber = Convert.ToString(item.segmentInformationDetails.flightIdentification.flightNumber);
                         itinary.BookingClass = item.bookingClassInformation[0].designator;
                         itinary.BookingStatus = item.statusCodeDetails.statusCode;
-                        stmtDsec.Append("-" + itinary.Origin + itinary.Destination);
+                        stmtDesc.Append("-" + itinary.Origin + itinary.Destination);
                         objitinary.Add(itinary);
                     }
 
-                    objrward.StmtDesc = stmtDsec.ToString();
-                    stmtDsec.Clear();
+                    objRewardBooking.StmtDesc = stmtDesc.ToString();
+                    stmtDesc.Clear();
                     if (objitinary != null)
                     {
-                        objrward.ItineraryDetails = Mercator.CRIS.Library.RewardItineraryDetails.GetRewardItineraryDetails(objitinary);
+                        objRewardBooking.ItineraryDetails = Mercator.CRIS.Library.RewardItineraryDetails.GetRewardItineraryDetails(objitinary);
                     }
                     if (detail.ticketData != null)
                     {
                         Value = Convert.ToInt32(detail.ticketData.iruCertificate.criteriaDetails.attributeDescription);
-                        objrward.OldRewardCode = Value;
+                        objRewardBooking.OldRewardCode = Value;
                         _authCode = Value.ToString();
-                        objrward.OldTicketNumber = detail.ticketData.ticketNumberDetails.documentDetails.number;
+                        objRewardBooking.OldTicketNumber = detail.ticketData.ticketNumberDetails.documentDetails.number;
                     }
 
                     
-                    objreward.Add(objrward);
+                    objreward.Add(objRewardBooking);
                 }
                                         try
                         {
-                            objreward = CreateRewardBooking(objreward, out rewardCodess, authenticationName);
+                            objreward = CreateRewardBooking(objreward, out rewardCodes, authenticationName);
                             if(objreward[0].ErrorMessage == string.Empty)
                             {
                                 tran = CreateSuccessResponse(authorizationRequest, objreward);
