@@ -230,9 +230,6 @@ namespace IRURestInterface
         {
             PSPIRU_AuthorReply tran = new PSPIRU_AuthorReply();
             string BookableActivityCode_Activate = string.Empty;
-            string BookableActivityCode_Exchange = string.Empty;
-            string BookableActivityCode_Void = string.Empty;
-            string BookableActivityCode_Reissue = string.Empty;
             string BookableActivityCode_Active = string.Empty;
             CultureInfo invariantCulture = CultureInfo.InvariantCulture;
             string dateFormat = "ddMMyy";
@@ -258,10 +255,7 @@ namespace IRURestInterface
                 RewardBookings objreward = RewardBookings.NewRewardBookings(authenticationName, false);
                 RewardItineraryDetail itinary;
                 Mercator.CRIS.WebServices.Entities.RewardItineraryDetails objitinary = new Mercator.CRIS.WebServices.Entities.RewardItineraryDetails();
-                int Index = 0;
                 int Value = 0;
-                int penalty = 0;
-                string pname = string.Empty;
                 string valueString = string.Empty;
                 StringBuilder stmtDesc = new StringBuilder();
                 foreach (PSPIRU_AuthorValidationInformationGroup detail in authorizationRequest.validationInformationGroup)
@@ -273,10 +267,8 @@ namespace IRURestInterface
                     objRewardBooking.AgentCityCode = authorizationRequest.origin.locationDetails.trueLocationId;
                     objRewardBooking.OriginatorSystem = OriginatorSystem;
                     objRewardBooking.RecordLocator = authorizationRequest.pnrInformation.reservation.controlNumber;
-                    DateTime date = DateTime.ParseExact(authorizationRequest.pnrInformation.reservation.date, dateFormat, invariantCulture);
-                    objRewardBooking.PnrCreationDate = date;
-                    pname = detail.passengerDetails.paxDetails.surname + "/" + detail.passengerDetails.otherPaxDetails.givenName;
-                    objRewardBooking.PaxName = pname;
+                    objRewardBooking.PnrCreationDate = DateTime.ParseExact(authorizationRequest.pnrInformation.reservation.date, dateFormat, invariantCulture);
+                    objRewardBooking.PaxName = detail.passengerDetails.paxDetails.surname + "/" + detail.passengerDetails.otherPaxDetails.givenName;
                     objRewardBooking.ActiveCardNumber = detail.paymentDataGroup[0].mopInformation.invoiceDataGroup.invoiceInformation.formOfPayment.customerAccount.PadLeft(11, '0');
                     _cardNumber = detail.paymentDataGroup[0].mopInformation.invoiceDataGroup.invoiceInformation.formOfPayment.customerAccount;
                     objRewardBooking.PartnerCode = detail.paymentDataGroup[0].mopInformation.invoiceDataGroup.invoiceInformation.formOfPayment.merchantCode;
@@ -314,8 +306,7 @@ namespace IRURestInterface
 
                             if (item.paymentData.monetaryInformation.otherMonetaryDetails != null && item.paymentData.monetaryInformation.otherMonetaryDetails.typeQualifier == "PEN")
                             {
-                                penalty = Convert.ToInt32(item.paymentData.monetaryInformation.otherMonetaryDetails.amount);
-                                objRewardBooking.PenaltyInMiles = penalty;
+                                objRewardBooking.PenaltyInMiles = Convert.ToInt32(item.paymentData.monetaryInformation.otherMonetaryDetails.amount);
                             }
                         }
                     }
@@ -430,7 +421,7 @@ namespace IRURestInterface
                     {
                         try
                         {
-                            objreward2 = (RewardBookings)(objreward2.Save());
+                            objreward2 = objreward2.Save();
                             tran = CreateSuccessResponse(authorizationRequest, objreward2);
                             _isProcessed = "Y";
                         }
@@ -464,7 +455,6 @@ namespace IRURestInterface
         private PSPIRU_ConfirmReply RewardConfirmation(PSPIRU_ConfirmRequest confirmationRequest,string authenticationName)
         {
             PSPIRU_ConfirmReply tran = new PSPIRU_ConfirmReply();
-            RewardBooking objRewardBooking = null;
             int value = Convert.ToInt32(confirmationRequest.validationInformationGroup[0].iruCertificate.criteriaDetails.attributeDescription);
             _authCode = value.ToString();
             if (confirmationRequest.contextDetails.otherStatusDetails.indicator == "ISS" ||
@@ -487,7 +477,7 @@ namespace IRURestInterface
                 {
                     try
                     {
-                        objreward = (RewardBookings)(objreward.Save());
+                        objreward = objreward.Save();
                         tran = ConfirmSuccessResponse();
                         _isProcessed = "Y";
                     }
@@ -527,14 +517,12 @@ namespace IRURestInterface
             rewardCodes = null;
             string errorMessage = string.Empty;
 
-            errorMessage = string.Empty;
-
                 // Save RewardBooking object.
                 newRewardBookings.CheckRules();
                 if (newRewardBookings.IsValid)
                 {
                     newRewardBookings.IsPMAUpdate = true;
-                    newRewardBookings = (RewardBookings)(newRewardBookings.Save());
+                    newRewardBookings = newRewardBookings.Save();
                 }
                 //// This errorMessage will be updated if RewardBooking Has any Business Rules.
                 else
@@ -704,7 +692,6 @@ namespace IRURestInterface
 
             errors.errorOrWarningCodeDetails = errorOrWarningCodeDetails;
             errors.errorWarningDescription = description;
-            errorResponse.contextDetails = contextDetails;
             errorResponse.errorGroup = errors;
             return errorResponse;
         }
@@ -761,7 +748,6 @@ namespace IRURestInterface
                     writer.Formatting = Formatting.Indented;
                     ser.Serialize(writer, item);
 
-                    ms = (MemoryStream)writer.BaseStream;
                     result1 = new UTF8Encoding().GetString(ms.ToArray());
                     ms.Dispose();
 
@@ -822,7 +808,7 @@ namespace IRURestInterface
             try
             {
                 ep.Ex = exception;
-                ep.ServerLogDetail = Environment.NewLine + " Method Code : " + methodName + Environment.NewLine + " Server Name : " + Environment.MachineName.ToString();
+                ep.ServerLogDetail = Environment.NewLine + " Method Code : " + methodName + Environment.NewLine + " Server Name : " + Environment.MachineName;
                 ep.Save();
             }
             catch (Exception)
