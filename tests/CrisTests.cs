@@ -59,11 +59,11 @@ namespace IRURestInterface.Tests
 
             XmlDocument exchange = Authorize("EXC", Passenger("1", Payment(SmallCard, "AWD", 25000) + Payment(SmallCard, "BAL", 4000, "PEN", 1000), oldCertificate));
             string certificate = Values(exchange, "attributeDescription").Single();
-            XmlDocument refund = Authorize("VOI", Passenger("1", Payment(SmallCard, "AWD", 25000) + Payment(SmallCard, "TOT", 0, "CNV", 3000), certificate));
+            XmlDocument voidReply = Authorize("VOI", Passenger("1", Payment(SmallCard, "AWD", 25000) + Payment(SmallCard, "TOT", 0, "CNV", 3000), certificate));
             Authorize("REF", Passenger("1", Payment(SmallCard, "TOT", 0) + Payment(SmallCard, "AWD", 2000), Issue(SmallCard, 2000)));
             XmlDocument balance = Authorize("ISS", Passenger("1", Payment(SmallCard, "AWD", 99999)));
 
-            Assert.Equal(new[] { certificate }, Values(refund, "attributeDescription"));
+            Assert.Equal(new[] { certificate }, Values(voidReply, "attributeDescription"));
             Assert.Contains("balance of 8000 miles", Values(balance, "freeText").Single());
         }
 
