@@ -254,14 +254,13 @@ namespace IRURestInterface
                 List<int> rewardCodes = new List<int>();
                 RewardBookings objreward = RewardBookings.NewRewardBookings(authenticationName, false);
                 RewardItineraryDetail itinary;
-                Mercator.CRIS.WebServices.Entities.RewardItineraryDetails objitinary = new Mercator.CRIS.WebServices.Entities.RewardItineraryDetails();
                 int Value = 0;
                 string valueString = string.Empty;
                 StringBuilder stmtDesc = new StringBuilder();
                 foreach (PSPIRU_AuthorValidationInformationGroup detail in authorizationRequest.validationInformationGroup)
                 {
                     RewardBooking objRewardBooking = RewardBooking.NewRewardBooking(true);
-                    objitinary = new Mercator.CRIS.WebServices.Entities.RewardItineraryDetails();
+                    Mercator.CRIS.WebServices.Entities.RewardItineraryDetails objitinary = new Mercator.CRIS.WebServices.Entities.RewardItineraryDetails();
 
                     // Filling booking information
                     objRewardBooking.AgentCityCode = authorizationRequest.origin.locationDetails.trueLocationId;
